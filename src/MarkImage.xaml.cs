@@ -203,9 +203,9 @@ namespace ImageShaker
         /// <param name="e">参数</param>
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
-            // Navigates forward to the main page instead of going back through the history.
+            // Goes back to the main page, which lets this page go.
             e.Cancel = true;
-            NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+            NavigationService.GoBack();
         }
     }
 }

@@ -55,6 +55,10 @@ namespace ImageShaker
 
         private void ShakeImage_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded is raised again on each return to this page; the frames and handlers are
+            // made once.
+            this.Loaded -= new RoutedEventHandler(ShakeImage_Loaded);
+
             //从流中创建图像
             BitmapImage image = new BitmapImage();
             image.SetSource(Settings.SelectedImageStream);
@@ -153,9 +157,9 @@ namespace ImageShaker
         /// <param name="e">参数</param>
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
-            // Returns to the main page by navigating forward rather than going back.
+            // Goes back to the main page, which lets this page, its frames and its sensor go.
             e.Cancel = true;
-            NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+            NavigationService.GoBack();
         }
     }
 }

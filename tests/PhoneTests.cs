@@ -20,6 +20,11 @@ namespace ImageShaker.Tests
         private static readonly string Folder = Directory.CreateTempSubdirectory().FullName;
 
         /// <summary>
+        /// The pages the last run showed, held weakly.
+        /// </summary>
+        private static readonly List<WeakReference> Shown = new List<WeakReference>();
+
+        /// <summary>
         /// Starts a new App on the phone with the typed lines and returns what the phone printed.
         /// </summary>
         private static string Run(params string[] lines)
@@ -27,6 +32,7 @@ namespace ImageShaker.Tests
             Settings.IsWarned = false;
             Settings.SelectedImageStream = null;
             Settings.MarkedCircles.Clear();
+            Shown.Clear();
             TextReader input = Console.In;
             TextWriter output = Console.Out;
             StringWriter printed = new StringWriter();
@@ -35,6 +41,7 @@ namespace ImageShaker.Tests
             try
             {
                 App app = new App();
+                app.RootFrame.Navigated += (sender, e) => Shown.Add(new WeakReference(app.RootFrame.Content));
                 Phone.Run(app.RootFrame, new Uri("/MainPage.xaml", UriKind.Relative));
             }
             finally
@@ -151,6 +158,10 @@ namespace ImageShaker.Tests
             Assert.Equal(frames[1].Pixels, Pixels(first));
             Assert.Equal(source.Pixels, Pixels(end));
             Assert.EndsWith("navigated: MainPage" + Environment.NewLine, printed);
+            // Back went back to the first main page and let the mark and shake pages go.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Single(Shown.Select(page => page.Target).Where(page => page != null).Distinct());
         }
     }
 }

@@ -23,6 +23,11 @@ namespace Microsoft.Phone.Controls
     /// </summary>
     public class PhoneApplicationFrame : FrameworkElement
     {
+        /// <summary>
+        /// The pages left by Navigate, the last on top; each stays until GoBack returns past it.
+        /// </summary>
+        private readonly Stack<PhoneApplicationPage> _backStack = new Stack<PhoneApplicationPage>();
+
         public object Content { get; private set; }
 
         public event EventHandler<NavigationEventArgs> Navigated;
@@ -39,16 +44,33 @@ namespace Microsoft.Phone.Controls
             }
             PhoneApplicationPage page = (PhoneApplicationPage)Activator.CreateInstance(pageType,
                 BindingFlags.Public | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions, null, null, null);
-            Console.WriteLine("navigated: " + pageType.Name);
-            PhoneApplicationPage previous = Content as PhoneApplicationPage;
             page.NavigationService = new NavigationService(this);
+            if (Content != null)
+            {
+                _backStack.Push((PhoneApplicationPage)Content);
+            }
+            Show(page);
+            return true;
+        }
+
+        /// <summary>
+        /// Shows again the page that the last Navigate left and lets the page shown now go.
+        /// </summary>
+        public void GoBack()
+        {
+            Show(_backStack.Pop());
+        }
+
+        private void Show(PhoneApplicationPage page)
+        {
+            Console.WriteLine("navigated: " + page.GetType().Name);
+            PhoneApplicationPage previous = Content as PhoneApplicationPage;
             Content = page;
             NavigationEventArgs args = new NavigationEventArgs();
             previous?.OnNavigatedFrom(args);
             Navigated?.Invoke(this, args);
             page.OnNavigatedTo(args);
             page.RaiseLoaded();
-            return true;
         }
     }
 

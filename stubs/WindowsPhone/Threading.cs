@@ -86,5 +86,10 @@ namespace System.Windows.Navigation
         {
             return _frame.Navigate(source);
         }
+
+        public void GoBack()
+        {
+            _frame.GoBack();
+        }
     }
 }
